@@ -97,7 +97,7 @@ public class GameObject : Object {
 public class Component : Object {
 	public GameObject gameObject;
 	public Transform transform => gameObject.transform;
-	public new string name { get => gameObject.name; set => gameObject.name = value; }
+	public new string name => gameObject.name;
 	public string tag => gameObject.tag;
 	public Collider collider => GetComponent<Collider>();
 	public Renderer renderer => GetComponent<Renderer>();

@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using static System.Math;
 
 public class iTween : MonoBehaviour {
 	public enum EaseType { linear, easeInOutBack, easeInBounce }
@@ -38,7 +39,7 @@ public class iTween : MonoBehaviour {
 
 	void Update() {
 		elapsed += Time.deltaTime;
-		float delay = Get("delay", 0), p = System.Math.Min((elapsed - delay) / Get("time", 1), 1);
+		float delay = Get("delay", 0), p = Min((elapsed - delay) / Get("time", 1), 1);
 		if (p < 0) return;
 		if (!running) Begin();
 		Apply(Ease(p));
@@ -58,8 +59,7 @@ public class iTween : MonoBehaviour {
 		switch (kind) {
 		case "move": from = args["islocal"] is true ? transform.localPosition : transform.position; to = (Vector3)args["position"]; break;
 		case "fade": from.x = renderer.material.color.a; to.x = Get("alpha", 0); break;
-		case "scale": from = transform.localScale; to = (Vector3)args["scale"]; break;
-		case "punch": from = transform.localScale; to = (Vector3)args["amount"]; break;
+		case "scale": case "punch": from = transform.localScale; to = (Vector3)args[kind == "scale" ? "scale" : "amount"]; break;
 		case "value": from.x = Get("from", 0); to.x = Get("to", 0); break;
 		}
 		Send("onstart", null);
@@ -71,7 +71,7 @@ public class iTween : MonoBehaviour {
 		case "move": if (args["islocal"] is true) transform.localPosition = v; else transform.position = v; break;
 		case "fade": foreach (var g in gameObject.Tree()) if (g.GetComponent<Renderer>() != null) g.GetComponent<Renderer>().material.color.a = v.x; break;
 		case "scale": transform.localScale = v; break;
-		case "punch": transform.localScale = from + to * (float)(System.Math.Sin(e * 6 * System.Math.PI) * (1 - e)); break;
+		case "punch": transform.localScale = from + to * (float)(Sin(e * 6 * PI) * (1 - e)); break;
 		case "value": Send("onupdate", v.x); break;
 		}
 	}
@@ -86,15 +86,8 @@ public class iTween : MonoBehaviour {
 		const float s = 1.70158f * 1.525f;
 		switch (args["easetype"]) {
 		case EaseType.easeInOutBack: p *= 2; return p < 1 ? p * p * ((s + 1) * p - s) / 2 : ((p -= 2) * p * ((s + 1) * p + s) + 2) / 2;
-		case EaseType.easeInBounce: return 1 - Bounce(1 - p);
+		case EaseType.easeInBounce: return (float)(p * p * Abs(Cos(p * 3 * PI)));
 		default: return p;
 		}
-	}
-
-	static float Bounce(float p) {
-		if (p < 1 / 2.75f) return 7.5625f * p * p;
-		if (p < 2 / 2.75f) return 7.5625f * (p -= 1.5f / 2.75f) * p + 0.75f;
-		if (p < 2.5f / 2.75f) return 7.5625f * (p -= 2.25f / 2.75f) * p + 0.9375f;
-		return 7.5625f * (p -= 2.625f / 2.75f) * p + 0.984375f;
 	}
 }

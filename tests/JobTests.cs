@@ -133,7 +133,7 @@ public class JobTests {
 		Do("wait 0.1");
 		var car = Find("Car(Clone)");
 		var turn = car.transform.rotation;
-		Assert.Contains(Game.reSpawnPositions, t => t.rotation.angle == turn.angle && Vector3.Distance(t.position, car.transform.position) < 1);
+		Assert.Contains(Game.reSpawnPositions, t => t.rotation.angle == turn.angle && Vector3.Distance(t.position, car.transform.position) < 1 && t.GetComponent<RepawnBusy>().isBusy);
 		var speed = car.GetComponent<CarController>().carSpeed;
 		Assert.InRange(speed, 1.5f, 6);
 		var from = car.transform.position;
@@ -277,9 +277,9 @@ public class JobTests {
 	public void ABusyLaneGetsNoCar() {
 		Load("GamePlay");
 		foreach (var b in Game.busyTriggers.Skip(1)) b.isBusy = true;
-		Do("wait 3");
-		var cars = GameObject.all.Where(g => g.name == "Car(Clone)").ToList();
-		Assert.NotEmpty(cars);
+		var cars = new HashSet<GameObject>();
+		for (int i = 0; i < 300; i++) { Engine.Frame(); cars.UnionWith(GameObject.all.Where(g => g.name == "Car(Clone)")); }
+		Assert.True(cars.Count > 1);
 		Assert.All(cars, c => Assert.Equal(0, c.transform.rotation.angle));
 	}
 }
