@@ -163,8 +163,9 @@ public static class Program {
 				var box = g.AddComponent<Collider>();
 				box.size = new Vector3(1, size, 0.5f);
 				box.isTrigger = true;
-				if (name != "Score") game.busyTriggers[i] = g.AddComponent<RepawnBusy>();
-				game.reSpawnPositions[i] = game.reSpawnPositions[i] ?? g.transform;
+				if (name == "Score") continue;
+				game.busyTriggers[i] = g.AddComponent<RepawnBusy>();
+				game.reSpawnPositions[i] = g.transform;
 			}
 		}
 		var ui = Make("UIController", 0, 0, -5).AddComponent<UIController>();

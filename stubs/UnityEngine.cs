@@ -293,8 +293,9 @@ public static class Engine {
 		}
 		foreach (var b in behaviours) if (b.started && b.alive) b.Call("LateUpdate");
 		Physics.Step();
+		var cam = Camera.main;
 		foreach (var r in GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Renderer>()).Where(r => r != null).ToList()) {
-			var p = Camera.main.WorldToScreenPoint(r.transform.position);
+			var p = cam.WorldToScreenPoint(r.transform.position);
 			bool seen = p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
 			if (r.visible && !seen) MonoBehaviour.Send(r.gameObject, "OnBecameInvisible");
 			r.visible = seen;

@@ -69,7 +69,7 @@ public class iTween : MonoBehaviour {
 		var v = from * (1 - e) + to * e;
 		switch (kind) {
 		case "move": if (args["islocal"] is true) transform.localPosition = v; else transform.position = v; break;
-		case "fade": foreach (var g in gameObject.Tree()) if (g.GetComponent<Renderer>() != null) g.GetComponent<Renderer>().material.color.a = v.x; break;
+		case "fade": foreach (var r in gameObject.Tree().Select(g => g.GetComponent<Renderer>()).Where(r => r != null)) r.material.color.a = v.x; break;
 		case "scale": transform.localScale = v; break;
 		case "punch": transform.localScale = from + to * (float)(Sin(e * 6 * PI) * (1 - e)); break;
 		case "value": Send("onupdate", v.x); break;
