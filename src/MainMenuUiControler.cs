@@ -146,9 +146,7 @@ public class MainMenuUiControler : MonoBehaviour {
 			}
 		}
 
-		// The key is checked every frame while it is held, not once per press, so this load
-		// repeats until it is released.
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			Application.LoadLevel("MainMenu");
 		}

@@ -5,17 +5,20 @@ public class RepawnBusy : MonoBehaviour {
 	public static RepawnBusy repawnBusyInstance;
 
 	public bool isBusy;
+	int carsInside;
 	// Use this for initialization
 	void Start () {
 		repawnBusyInstance = this;
 	}
 	void OnTriggerEnter (Collider incoming) {
-	// Any collider inside the trigger marks the lane busy. A second car leaving clears the flag
-	// even if another car is still inside.
+	// Any collider inside the trigger marks the lane busy until the last one leaves.
+	carsInside++;
 	isBusy = true;
 		gameObject.name = "BUSY ... ";
 	}
 	void OnTriggerExit (Collider other) {
+		if(--carsInside > 0)
+			return;
 		isBusy = false;
 		gameObject.name = "Clear ";
 	}

@@ -114,7 +114,9 @@ public class JobTests {
 	[Fact]
 	public void MoreAndReviewOpenTheirPagesExitQuitsAndEscapeReloadsTheMenu() {
 		Load("MainMenu");
-		Do("tap 320 598", "tap 320 478", "tap 320 238", "key Escape");
+		Do("tap 320 598", "tap 320 478", "tap 320 238");
+		Input.held.Add(KeyCode.Escape);
+		Do("wait 0.1");
 		Assert.Equal(2, log.ToString().Split('\n').Where(l => l.StartsWith("[open] https://")).Distinct().Count());
 		Assert.Equal((1, 2), (Count("[quit]"), Count("[level] MainMenu")));
 	}
@@ -281,5 +283,10 @@ public class JobTests {
 		for (int i = 0; i < 300; i++) { Engine.Frame(); cars.UnionWith(GameObject.all.Where(g => g.name == "Car(Clone)")); }
 		Assert.True(cars.Count > 1);
 		Assert.All(cars, c => Assert.Equal(0, c.transform.rotation.angle));
+		Quiet();
+		Place(0, -7.6f).GetComponent<CarController>().carSpeed = 0;
+		Place(0, -6.5f);
+		Do("wait 0.7");
+		Assert.True(Game.busyTriggers[0].isBusy);
 	}
 }
